@@ -21,7 +21,8 @@ namespace WFEngine
         /// <summary>
         /// Reuses a project already open under the same file name. Otherwise it builds one from the
         /// template when projectFileName is null or empty, or from the file. A user is always
-        /// added, so every call returns a new project id.
+        /// added, so every call returns a new project id. An empty signature is asked for in the
+        /// signature dialog.
         /// </summary>
         public Guid AddProject(string projectFileName, string templateFileName, string year, string signature, string ssn)
         {
@@ -41,6 +42,10 @@ namespace WFEngine
             else
             {
                 project = this.GetProjectFromProjectFileName(projectFileName);
+            }
+            if (string.IsNullOrEmpty(signature))
+            {
+                signature = WFInputSignatureForm.GetInputSignature();
             }
             WFUser user = new WFUser(project.Id, signature, year);
             this.users.Add(user);
