@@ -125,7 +125,8 @@ namespace WFEngine
         #region Reset Functions
         public void ResetUserData()
         {
-            content.ResetUserData();
+            if (content != null)
+                content.ResetUserData();
         }
         #endregion
 
@@ -153,7 +154,8 @@ namespace WFEngine
             entryNode.AppendChild(paramsNode);
 
             XmlNode contentNode = xmlUserData.CreateNode(XmlNodeType.Element, "Node", string.Empty);
-            content.SaveUserDataToXml(contentNode, xmlUserData);
+            if (content != null)
+                content.SaveUserDataToXml(contentNode, xmlUserData);
             entryNode.AppendChild(contentNode);
 
             parentNode.AppendChild(entryNode);
@@ -198,7 +200,8 @@ namespace WFEngine
                     break;
                 }
             }
-            content.FillEntryWithUserData(contentNode);
+            if (content != null)
+                content.FillEntryWithUserData(contentNode);
         }
         #endregion
 
@@ -247,6 +250,8 @@ namespace WFEngine
                 return 0;
             }
 
+            if (content == null)
+                return -1;
             return content.BrowserClick(add, prm, data, userSignature);
         }
         #endregion
@@ -274,7 +279,7 @@ namespace WFEngine
 
             XmlNode attrNode = null;
             XmlNode textNode = null;
-            if (content.NodeType() == 1)
+            if (content != null && content.NodeType() == 1)
             {
                 // control needs that this block has "STATUS"
                 attrNode = xmlDoc.CreateNode(XmlNodeType.Element, "attr", string.Empty);
@@ -338,7 +343,8 @@ namespace WFEngine
 
             // The content appends its own children after panel-attributes, so that element always
             // comes first in the panel.
-            content.GetXml(xmlDoc, panelNode, projectId, browserId, this.Id, panelindex);
+            if (content != null)
+                content.GetXml(xmlDoc, panelNode, projectId, browserId, this.Id, panelindex);
 
             return panelNode;
         }
@@ -363,7 +369,7 @@ namespace WFEngine
         /// </summary>
         public string SetNodeLinkedFile(string filenNameAndPath, string description, bool embedded)
         {
-            if (content.NodeType() == 1)
+            if (content != null && content.NodeType() == 1)
             {
                 WFEntryNodeType1 contentType1 = (WFEntryNodeType1)content;
                 return (contentType1.SetNodeLinkedFile(filenNameAndPath, description, embedded));
@@ -372,7 +378,7 @@ namespace WFEngine
         }
         public void DeleteNodeLinkedFile(string fileId)
         {
-            if (content.NodeType() == 1)
+            if (content != null && content.NodeType() == 1)
             {
                 WFEntryNodeType1 contentType1 = (WFEntryNodeType1)content;
                 contentType1.DeleteNodeLinkedFile(fileId);

@@ -86,6 +86,28 @@ namespace WFEngine.Tests
         }
 
         [Fact]
+        public void AnEntryWithoutType1ContentIsShownSavedAndReopened()
+        {
+            File.WriteAllText(t.Template, TestProject.TemplateXml.Replace(@"<Node type=""1""><StatusList>", @"<Node type=""2""><StatusList>"));
+            string id = t.New();
+            string file = Path.Combine(t.Dir, "project.xml");
+            Engine.BrowserClick(StatusHref(id, "Check papers", 0), "1");
+
+            XmlElement e3 = TestProject.Panel(t.Xml(id), "Sign off");
+            Assert.EndsWith("|Param=report", TestProject.Attr(e3, "commandlink"));
+            Assert.Null(e3.SelectSingleNode("panel-attributes/attr[@name='href']"));
+            Assert.Equal(-1, Engine.BrowserClick(id + " E3 STATUS S1", "1"));
+            Assert.Equal(string.Empty, Engine.SetNodeLinkedFile(id, "E3", "/data/a.pdf", "A", false));
+            Engine.DeleteNodeLinkedFile(id, "E3", "x");
+            Assert.True(Engine.SaveDataToFile(id, file));
+            Engine.CloseProject(id);
+
+            string reopened = Engine.OpenProject(file, t.Template, "2024", "AB");
+            Assert.Equal(new[] { "1", "0", "0" }, States(reopened));
+            Assert.Equal(string.Empty, Engine.GetAndResetExceptionMessage());
+        }
+
+        [Fact]
         public void OneFileOpenedTwiceSharesOneProject()
         {
             string file = Path.Combine(t.Dir, "project.xml");
