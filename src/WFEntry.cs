@@ -313,9 +313,8 @@ namespace WFEngine
                 a = xmlDoc.CreateAttribute("name");
                 a.Value = "expanded";
                 attrNode.Attributes.Append(a);
-                // Checks browserId against the ids stored by the EXPANDED click, not against the
-                // panel id.
-                textNode = xmlDoc.CreateTextNode(expanded.IndexOf(browserId) > -1 ? "1" : "0");
+                // Checks this panel's id against the ids stored by the EXPANDED click.
+                textNode = xmlDoc.CreateTextNode(expanded.IndexOf("panel_" + panelindex.ToString()) > -1 ? "1" : "0");
                 attrNode.AppendChild(textNode);
                 pnlAttrNode.AppendChild(attrNode);
             }

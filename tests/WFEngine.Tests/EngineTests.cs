@@ -190,16 +190,17 @@ namespace WFEngine.Tests
             Assert.Equal(0, Engine.BrowserClick(id + " E1 DATE", "2024-12-31"));
             Assert.Equal(0, Engine.BrowserClick(id + " E1 SIGN", "XY"));
             Assert.Equal(0, Engine.BrowserClick(TestProject.Input(panel, "edit").GetAttribute("href"), "Call back"));
-            Assert.Equal(0, Engine.BrowserClick(id + " E1 EXPANDED", "B7 1"));
-            panel = TestProject.Panel(t.Xml(id, "B7"), "Check papers");
+            Assert.Equal(0, Engine.BrowserClick(id + " E1 EXPANDED", panel.GetAttribute("id") + " 1"));
+            XmlDocument doc = t.Xml(id);
+            panel = TestProject.Panel(doc, "Check papers");
             Assert.Equal("2024-12-31", panel.GetAttribute("date"));
             Assert.Equal("XY", panel.GetAttribute("sign"));
             Assert.Equal("Call back", TestProject.Input(panel, "edit").InnerText);
             Assert.Equal("1", TestProject.Attr(panel, "expanded"));
-            Assert.Equal("0", TestProject.Attr(TestProject.Panel(t.Xml(id, "B8"), "Check papers"), "expanded"));
+            Assert.Equal("0", TestProject.Attr(TestProject.Panel(doc, "Choose form"), "expanded"));
 
-            Engine.BrowserClick(id + " E1 EXPANDED", "B7 0");
-            Assert.Equal("0", TestProject.Attr(TestProject.Panel(t.Xml(id, "B7"), "Check papers"), "expanded"));
+            Engine.BrowserClick(id + " E1 EXPANDED", panel.GetAttribute("id") + " 0");
+            Assert.Equal("0", TestProject.Attr(TestProject.Panel(t.Xml(id), "Check papers"), "expanded"));
 
             Assert.Equal(-1, Engine.BrowserClick(id + " E1 RENAME", "x"));
             Assert.Equal(-1, Engine.BrowserClick("unknown E1 STATUS S1", "1"));
