@@ -315,9 +315,10 @@ namespace WFEngine
             // any XML afterwards.
             try
             {         
-                    XmlReader templateReader = XmlReader.Create(filename, settings);
-                    xmlTemplate.Load(templateReader);
-                    templateReader.Close();
+                    using (XmlReader templateReader = XmlReader.Create(filename, settings))
+                    {
+                        xmlTemplate.Load(templateReader);
+                    }
             }
             catch (Exception)
             {

@@ -388,9 +388,10 @@ namespace WFEngine
                 setti.ConformanceLevel = ConformanceLevel.Fragment;
                 setti.IgnoreWhitespace = true;
                 setti.IgnoreComments = true;
-                XmlReader reader = XmlReader.Create(filename, setti);
-                xmlTemplate.Load(reader);
-                reader.Close();
+                using (XmlReader reader = XmlReader.Create(filename, setti))
+                {
+                    xmlTemplate.Load(reader);
+                }
             }
             catch (Exception)
             {
@@ -441,8 +442,8 @@ namespace WFEngine
         }
 
         /// <summary>
-        /// Returns null when the file is missing. If parsing fails, the partly loaded document is
-        /// still returned, since the catch does not reset it.
+        /// Returns null when the file is missing or cannot be parsed, so no partly loaded document
+        /// is used.
         /// </summary>
         private XmlDataDocument LoadUserDataFile()
         {
@@ -456,15 +457,15 @@ namespace WFEngine
                     setti.ConformanceLevel = ConformanceLevel.Fragment;
                     setti.IgnoreWhitespace = true;
                     setti.IgnoreComments = true;
-                    XmlReader reader = XmlReader.Create(projectFileName, setti);
-
-                    xmlUserData = new XmlDataDocument();
-                    xmlUserData.Load(reader);
-
-                    reader.Close();
+                    using (XmlReader reader = XmlReader.Create(projectFileName, setti))
+                    {
+                        xmlUserData = new XmlDataDocument();
+                        xmlUserData.Load(reader);
+                    }
                 }
                 catch (Exception)
                 {
+                    xmlUserData = null;
                 }
             }
 
