@@ -25,19 +25,21 @@ namespace WFEngine
             // Show a dialog, that forces the user to specify a orgnumber and SSN number. Those
             // two fields alone are the unique key for identifying each user.
 
-            WFCustomerDataEntryForm dlg = new WFCustomerDataEntryForm();
-            dlg.companyNameTextBox.Text = customerData.CompanyName;
-            dlg.companySSNTextBox.Text = customerData.SSN;
-            dlg.Focus();
-            // customerData is written only when the dialog closes with OK. Cancel or closing the
-            // window leaves it as it was and returns false.
-            if( dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            using (WFCustomerDataEntryForm dlg = new WFCustomerDataEntryForm())
             {
-                customerData.CompanyName = dlg.companyNameTextBox.Text;
-                customerData.SSN = dlg.companySSNTextBox.Text;
-                return true;
+                dlg.companyNameTextBox.Text = customerData.CompanyName;
+                dlg.companySSNTextBox.Text = customerData.SSN;
+                dlg.Focus();
+                // customerData is written only when the dialog closes with OK. Cancel or closing the
+                // window leaves it as it was and returns false.
+                if( dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    customerData.CompanyName = dlg.companyNameTextBox.Text;
+                    customerData.SSN = dlg.companySSNTextBox.Text;
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>

@@ -16,15 +16,17 @@ namespace WFEngine
         /// </summary>
         public static string GetInputSignature()
         {
-            WFInputSignatureForm sigForm = new WFInputSignatureForm();
-            sigForm.Focus();
-            if (sigForm.ShowDialog() == DialogResult.OK)
+            using (WFInputSignatureForm sigForm = new WFInputSignatureForm())
             {
-                return (sigForm.textBox1.Text);
-            }
-            else
-            {
-                return (string.Empty);
+                sigForm.Focus();
+                if (sigForm.ShowDialog() == DialogResult.OK)
+                {
+                    return (sigForm.textBox1.Text);
+                }
+                else
+                {
+                    return (string.Empty);
+                }
             }
         }
 
