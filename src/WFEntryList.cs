@@ -299,7 +299,7 @@ namespace WFEngine
         {
             int splitter = address.IndexOf(" ");
             // Adding 1 drops the space as well, so only the part after the guid remains.
-            return address.Remove(0, splitter + 1);;
+            return address.Remove(0, splitter + 1);
         }
 
         private bool ReadXmlTemplateFile(string filename)
@@ -365,9 +365,9 @@ namespace WFEngine
         {
             // First find the node containing the right fiscal year.
             // 
-            XmlNode returnValue = default(XmlNode);
+            XmlNode returnValue = null;
             XmlNodeList nodes = userData.GetElementsByTagName("FinancialYear");
-            XmlNode attributeNode = default(XmlNode);
+            XmlNode attributeNode = null;
             for (int i = 0; i < nodes.Count; i++)
             {
                 attributeNode = nodes[i].Attributes.GetNamedItem("year");

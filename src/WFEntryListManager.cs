@@ -339,9 +339,7 @@ namespace WFEngine
 
             int i = address.IndexOf(" ");
 
-            string result = address.Substring(0, i);
-
-            return result;
+            return address.Substring(0, i);
         }
 
         private WFEntryList FindEntryListByYear(string year)

@@ -345,15 +345,9 @@ namespace WFEngine
                 entryAttr.Value = "helptext";
                 inputNode.Attributes.Append(entryAttr);
 
-                string strHelpText = helpText;
-                if (strHelpText.Length > 0)
-                {
-                    // Newlines become HTML breaks inside the CDATA, so the browser view renders
-                    // them as line breaks.
-                    strHelpText = strHelpText.Replace("\n", "<br/>");
-                }
-
-                XmlCDataSection nodeCDataSection = xmlDoc.CreateCDataSection(strHelpText);
+                // Newlines become HTML breaks inside the CDATA, so the browser view renders
+                // them as line breaks.
+                XmlCDataSection nodeCDataSection = xmlDoc.CreateCDataSection(helpText.Replace("\n", "<br/>"));
                 inputNode.AppendChild(nodeCDataSection);
                 entryNode.AppendChild(inputNode);
             }

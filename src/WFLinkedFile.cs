@@ -39,7 +39,7 @@ namespace WFEngine
             if (emb != null)
             {
                 // Only "1" means embedded. Any other value, or no attribute, leaves this false.
-                this.Embedded = (emb.Value == "1" ? true : false);
+                this.Embedded = (emb.Value == "1");
             }
             // The description is the element text, matching what SaveUserDataToXml writes.
             this.Description = node.InnerText;

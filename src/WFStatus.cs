@@ -63,9 +63,7 @@ namespace WFEngine
             a.Value = this.Id;
             statusNode.Attributes.Append(a);
             // Saved as "True" or "False".
-            string ch = this.Checked.ToString();
-
-            XmlNode sparam = xmlUserData.CreateTextNode(ch);
+            XmlNode sparam = xmlUserData.CreateTextNode(this.Checked.ToString());
             statusNode.AppendChild(sparam);
 
             parentNode.AppendChild(statusNode);
