@@ -189,9 +189,14 @@ namespace WFEngine
                                 {
                                     if (n.Value.Equals(commands[k].Id))
                                     {
-                                        commands[k].Parameters = paramNode.InnerText;                                        
-                                    }}}}}}
-                                    
+                                        commands[k].Parameters = paramNode.InnerText;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
                 if (entryNode.ChildNodes[i].Name == "Node")
                 {
                     contentNode = entryNode.ChildNodes[i];
