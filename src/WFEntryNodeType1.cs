@@ -187,7 +187,7 @@ namespace WFEngine
             switch (whatClicked)
             {
                 case "STATUS":
-                    // status byl kliknutý
+                    // a status was clicked
                     for (int i = 0; i < statusList.Count; i++)
                     {
                         if (statusList[i].Id.Equals(idClicked))
@@ -203,14 +203,14 @@ namespace WFEngine
                             }
                             else
                             {
-                                // vymazat signature a date
+                                // clear signature and date
                                 Signature = string.Empty;
                                 Date = string.Empty;
                             }
                         }
                         else
                         {
-                            // odškrtnout všechny statusy
+                            // uncheck the other single-choice statuses
                             if (statusList[i].Type == StatusType.SingleChoice)
                             {
                                 statusList[i].Checked = false;
@@ -219,7 +219,7 @@ namespace WFEngine
                     }
                     break;
                 case "DATE":
-                    // datum
+                    // date
                     Date = data;
                     break;
                 case "SIGN":
@@ -227,7 +227,7 @@ namespace WFEngine
                     Signature = data;
                     break;
                 case "NOTES":
-                    // poznámka
+                    // note
                     Notes = data;
                     break;
                 default:
@@ -237,7 +237,7 @@ namespace WFEngine
             return type;
         }
 
-        // overeni, zda je uzel vyplneny
+        // check whether the node is filled in
         public bool IsReady()
         {
             bool isReady = false;
