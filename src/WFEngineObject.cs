@@ -165,11 +165,11 @@ namespace WFEngine
 
         // Get the current year
         //
-        public string GetCurrentYear(string projectfileid)
+        public string GetCurrentYear(string projectFileId)
         {
             try
             {
-                return manager.GetCurrentYear(projectfileid);
+                return manager.GetCurrentYear(projectFileId);
             }
             catch (Exception e)
             {

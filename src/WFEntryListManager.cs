@@ -115,14 +115,14 @@ namespace WFEngine
 
             try
             {
-                XmlWriterSettings setti = new XmlWriterSettings();
-                setti.Indent = true;
-                setti.NewLineHandling = NewLineHandling.Replace;
+                XmlWriterSettings settings = new XmlWriterSettings();
+                settings.Indent = true;
+                settings.NewLineHandling = NewLineHandling.Replace;
                 // If Save throws, the writer is not closed and false is returned. The file may
                 // then be left partly written.
-                XmlWriter writerN = XmlWriter.Create(userDataFileName, setti);
-                xmlUserData.Save(writerN);
-                writerN.Close();
+                XmlWriter writer = XmlWriter.Create(userDataFileName, settings);
+                xmlUserData.Save(writer);
+                writer.Close();
                 return true;
             }
             catch (Exception)
@@ -382,11 +382,11 @@ namespace WFEngine
         {
             try
             {
-                XmlReaderSettings setti = new XmlReaderSettings();
-                setti.ConformanceLevel = ConformanceLevel.Fragment;
-                setti.IgnoreWhitespace = true;
-                setti.IgnoreComments = true;
-                using (XmlReader reader = XmlReader.Create(filename, setti))
+                XmlReaderSettings settings = new XmlReaderSettings();
+                settings.ConformanceLevel = ConformanceLevel.Fragment;
+                settings.IgnoreWhitespace = true;
+                settings.IgnoreComments = true;
+                using (XmlReader reader = XmlReader.Create(filename, settings))
                 {
                     xmlTemplate.Load(reader);
                 }
@@ -451,11 +451,11 @@ namespace WFEngine
             {
                 try
                 {
-                    XmlReaderSettings setti = new XmlReaderSettings();
-                    setti.ConformanceLevel = ConformanceLevel.Fragment;
-                    setti.IgnoreWhitespace = true;
-                    setti.IgnoreComments = true;
-                    using (XmlReader reader = XmlReader.Create(projectFileName, setti))
+                    XmlReaderSettings settings = new XmlReaderSettings();
+                    settings.ConformanceLevel = ConformanceLevel.Fragment;
+                    settings.IgnoreWhitespace = true;
+                    settings.IgnoreComments = true;
+                    using (XmlReader reader = XmlReader.Create(projectFileName, settings))
                     {
                         xmlUserData = new XmlDataDocument();
                         xmlUserData.Load(reader);

@@ -153,8 +153,8 @@ namespace WFEngine
                     {
                         if (nodeNode.ChildNodes[i].ChildNodes[j].Name == "File")
                         {                            
-                            WFLinkedFile nlu = new WFLinkedFile(nodeNode.ChildNodes[i].ChildNodes[j]);
-                            linkedFiles.Add(nlu);
+                            WFLinkedFile nlf = new WFLinkedFile(nodeNode.ChildNodes[i].ChildNodes[j]);
+                            linkedFiles.Add(nlf);
                         }
                     }
                 }
@@ -182,7 +182,7 @@ namespace WFEngine
         /// </summary>
         public int BrowserClick(string whatClicked, string idClicked, string data, string userSignature)
         {
-            int type = 0;
+            int retValue = 0;
 
             switch (whatClicked)
             {
@@ -231,10 +231,10 @@ namespace WFEngine
                     Notes = data;
                     break;
                 default:
-                    type = -1;
+                    retValue = -1;
                     break;
             }
-            return type;
+            return retValue;
         }
 
         // check whether the node is filled in
