@@ -17,7 +17,6 @@ namespace WFEngine
         #region Force dialog UI to set the correct company data
         /// <summary>
         /// Show a dialog, the dialog modify the input 
-
         /// </summary>
         /// @param customerData object reference to wfCustomerData for storing client data in memory.
         public static bool ShowDlg(WFCustomerData customerData)
@@ -67,13 +66,13 @@ namespace WFEngine
         /// </summary>
         /// <param name="sender">Sender of the event. Often the component that the event is connected to</param>
         /// <param name="e">Additional event information.</param>
-        #endregion
         private void CompanySSNTextBox_TextChanged(object sender, EventArgs e)
         {
             // The company name box is wired to this handler too, but the check reads only the SSN
             // box.
             SetOkButtonEnabled();
         }
+        #endregion
 
         #region WFCustomerDataEntryForm Contructors and destructors
         /// @public
